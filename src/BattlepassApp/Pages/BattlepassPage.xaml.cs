@@ -18,7 +18,7 @@ namespace BattlepassApp.Pages
     public partial class BattlepassPage : Page
     {
         private BattlepassData _data;
-        private PlayerInfo[] _allowedPlayers;
+        private Models.PlayerInfo[] _allowedPlayers;
         private DispatcherTimer _dailyTimer;
         private readonly string _savePath = "battlepass.json";
         private readonly string _allowedPlayersUrl = "https://feeds.example/battlepass-news/allowedplayers.json";
@@ -102,7 +102,7 @@ namespace BattlepassApp.Pages
                 if (doc.RootElement.TryGetProperty("AllowedPlayers", out JsonElement playersElement))
                 {
                     _allowedPlayers = playersElement.EnumerateArray()
-                        .Select(p => new PlayerInfo
+                        .Select(p => new Models.PlayerInfo
                         {
                             Id = p.GetProperty("Id").GetString(),
                             Username = p.GetProperty("Username").GetString()
@@ -112,7 +112,7 @@ namespace BattlepassApp.Pages
             }
             catch
             {
-                _allowedPlayers = Array.Empty<PlayerInfo>();
+                _allowedPlayers = Array.Empty<Models.PlayerInfo>();
             }
 
             UpdateAccessStatus();
