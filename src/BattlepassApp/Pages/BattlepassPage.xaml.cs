@@ -21,7 +21,7 @@ namespace BattlepassApp.Pages
         private Models.PlayerInfo[] _allowedPlayers;
         private DispatcherTimer _dailyTimer;
         private readonly string _savePath = "battlepass.json";
-        private readonly string _allowedPlayersUrl = "https://feeds.example/battlepass-news/allowedplayers.json";
+        private readonly string _allowedPlayersUrl = HomePage.FeedsUrl + "allowedplayers.json";
 
         public BattlepassPage()
         {

@@ -13,6 +13,10 @@ namespace BattlepassApp.Pages
 {
     public partial class HomePage : Page
     {
+        // Base address of the feed server for both pages; BATTLEPASS_FEEDS_URL overrides it.
+        internal static readonly string FeedsUrl =
+            Environment.GetEnvironmentVariable("BATTLEPASS_FEEDS_URL") ?? "https://feeds.example/battlepass-news/";
+
         public HomePage()
         {
             InitializeComponent();
@@ -56,21 +60,21 @@ namespace BattlepassApp.Pages
         private async Task LoadNewsAsync()
         {
             await LoadCardContentAsync(
-                "https://feeds.example/battlepass-news/news.json",
+                FeedsUrl + "news.json",
                 NewsStack);
         }
 
         private async Task LoadTasksAsync()
         {
             await LoadCardContentAsync(
-                "https://feeds.example/battlepass-news/dailytask.json",
+                FeedsUrl + "dailytask.json",
                 TasksStack);
         }
 
         private async Task LoadEventsAsync()
         {
             await LoadCardContentAsync(
-                "https://feeds.example/battlepass-news/events.json",
+                FeedsUrl + "events.json",
                 EventsStack);
         }
 
