@@ -315,12 +315,14 @@ namespace BattlepassApp.Pages
             // Button-Text hart setzen - egal was im XAML steht
             ClaimDailyXPButton.Content = "Claim 100 XP";
 
-            // Ticks every second to refresh the countdown and turn the button on when the wait
-            // ends.
+            // Ticks every second while the page is shown to refresh the countdown and turn the
+            // button on when the wait ends.
             _dailyTimer = new DispatcherTimer();
             _dailyTimer.Interval = TimeSpan.FromSeconds(1);
             _dailyTimer.Tick += (s, e) => UpdateDailyTimer();
             _dailyTimer.Start();
+            Unloaded += (s, e) => _dailyTimer.Stop();
+            Loaded += (s, e) => _dailyTimer.Start();
 
             UpdateDailyTimer();
         }

@@ -92,10 +92,12 @@ namespace BattlepassApp.Pages
                 // must use "Title", "Content" and "Date" exactly.
                 var items = JsonSerializer.Deserialize<List<CardItem>>(json);
 
+                // A feed of plain "null" or a null entry is rejected here, before the old cards go.
+                if (items == null || items.Contains(null))
+                    throw new JsonException("The feed holds no list or a null entry.");
+
                 stackPanel.Children.Clear();
 
-                // A feed of plain "null" gives no list, and the exception lands in the catch
-                // below.
                 foreach (var item in items)
                 {
                     Border border = new()
